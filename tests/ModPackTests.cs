@@ -13,7 +13,7 @@ using Xunit;
 namespace ModPack.Tests
 {
     // Harmony patches last for the whole process, so the plugins are loaded once for every test.
-    public class LoadedPlugins
+    public class LoadedPlugins : IDisposable
     {
         public readonly string Log;
 
@@ -34,6 +34,8 @@ namespace ModPack.Tests
             }
             Log = log.ToString();
         }
+
+        public void Dispose() { Directory.Delete(Paths.ConfigPath, true); }
     }
 
     [CollectionDefinition("Plugins")]
