@@ -166,6 +166,15 @@ namespace ModPack.Tests
             Assert.True(GameScreen.Click(pause.transform, "Хранилище"));
             Assert.True(GameScreen.Type(pause.transform, "Share", "rANDOM"));
             Assert.Equal(ItemVaultPlugin.ShareMode.Random, Entry(ModPackPlugin.ItemVaultGuid, "Share").BoxedValue);
+
+            // Text that can't become the setting's type, such as a colour, is refused and the field reverts.
+            Chainloader.PluginInfos[ModPackPlugin.LagFixGuid].Instance.Config.Bind("Effects", "Tint", Color.white,
+                new ConfigDescription(""));
+            Assert.True(GameScreen.Click(pause.transform, "Оптимизация"));
+            string shown = Lines(pause).First(line => line.StartsWith("Tint"));
+            Assert.True(GameScreen.Type(pause.transform, "Tint", "red"));
+            Assert.Equal(Color.white, Entry(ModPackPlugin.LagFixGuid, "Tint").BoxedValue);
+            Assert.Contains(shown, Lines(pause));
         }
 
         [Fact]

@@ -203,6 +203,7 @@ namespace ModPack
             }
             catch (ArgumentException) { return false; }
             catch (FormatException) { return false; }
+            catch (InvalidCastException) { return false; }
             catch (OverflowException) { return false; }
         }
     }
